@@ -48,7 +48,7 @@ public static class Player
     }
 
     /// <summary>Fills each empty public field as the Inspector would: an object named after the field,
-    /// one for every script of the scene that names it, and a blank sprite named after its field.</summary>
+    /// shared by the scripts of the scene that name it, and a blank sprite named after its field.</summary>
     static void Fill(MonoBehaviour script, bool shop = true)
     {
         foreach (var field in script.GetType().GetFields().Where(f => !f.IsStatic && f.GetValue(script) == null))
