@@ -36,7 +36,7 @@ public static class Player
 
     static void Click(string[] words)
     {
-        foreach (var script in Engine.Scripts())
+        foreach (var script in Engine.Active<MonoBehaviour>())
         {
             var method = script.GetType().GetMethod(words[0], BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
             if (method == null) continue;

@@ -24,8 +24,8 @@ namespace UnityEngine
 
         public static void Log(string line) => Console.WriteLine(line);
 
-        public static IEnumerable<MonoBehaviour> Scripts() =>
-            objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+        /// <summary>The components of type T on active objects, as they stand now.</summary>
+        public static List<T> Active<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
 
         /// <summary>Holds the key down for one frame, so Input.GetKeyDown sees it in that frame.</summary>
         public static void Press(KeyCode key)
@@ -39,15 +39,14 @@ namespace UnityEngine
         {
             frame++;
             Physics();
-            var scripts = Scripts();
+            var scripts = Active<MonoBehaviour>();
             Start(scripts);
             foreach (var script in scripts) Send(script, "Update");
-            foreach (var routine in coroutines.ToList())
-                if (routine.frame < frame && objects.Contains(routine.owner.gameObject)) routine.Step();
-            coroutines.RemoveAll(c => c.done || !objects.Contains(c.owner.gameObject));
+            foreach (var routine in coroutines.Where(c => c.frame < frame).ToList()) routine.Step();
             keys.Clear();
             foreach (var gone in destroyed) objects.RemoveAll(o => o.transform.IsChildOf(((GameObject)gone).transform));
             destroyed.Clear();
+            coroutines.RemoveAll(c => c.done || !objects.Contains(c.owner.gameObject));
             if (nextScene < 0) return;
             objects.Clear();
             coroutines.Clear();
@@ -56,7 +55,7 @@ namespace UnityEngine
             nextScene = -1;
             Log("scene loaded: " + SceneManager.scenes[scene].name);
             SceneManager.scenes[scene].build();
-            Start(Scripts());
+            Start(Active<MonoBehaviour>());
         }
 
         /// <summary>Start runs once, before a script's first Update and before a new scene is shown.</summary>
@@ -81,8 +80,8 @@ namespace UnityEngine
         /// <summary>Moves bodies by gravity and velocity, and reports colliders that start to overlap.</summary>
         static void Physics()
         {
-            var colliders = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider2D>()).ToList();
-            foreach (var body in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Rigidbody2D>()).ToList())
+            var colliders = Active<Collider2D>();
+            foreach (var body in Active<Rigidbody2D>())
             {
                 body.velocity.y += -9.81f * body.gravityScale * Time.deltaTime;
                 body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
