@@ -38,8 +38,9 @@ public class CreditsScroll : MonoBehaviour
     {
         // This reads the world position of Credits, while ScrollText moves creditsText through its
         // anchored position.
-        if (Credits.rectTransform.position.y >= 3700)
+        if (!isTransitioning && Credits.rectTransform.position.y >= 3700)
         {
+            isTransitioning = true;
             SceneManager.LoadSceneAsync(mainMenuSceneName);
         }
 
